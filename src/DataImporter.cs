@@ -72,7 +72,7 @@ internal sealed class DataImporter
 		// Built with the same format as the per-id string in IsIncluded, so the listed test is a
 		// substring match against it.
 		licenseFilter = string.Format(StringTable.gn(-1172030006), Sink().GetLicenseKey());
-		ColumnList2 columns = QueryRunner.SelectBuilder.qc(new string[1]
+		ColumnList2 columns = QueryRunner.SelectBuilder.Build(new string[1]
 		{
 			StringTable.gn(-1172030632)
 		});
@@ -82,7 +82,7 @@ internal sealed class DataImporter
 		int offset = 0;
 		while (true)
 		{
-			reader = QueryRunner.qb(Session().aoc().aos(), StringTable.gn(-1172029986), columns, null, null, offset, pageSize);
+			reader = QueryRunner.Select(Session().GetDatabase().GetClient(), StringTable.gn(-1172029986), columns, null, null, offset, pageSize);
 			if (reader == null)
 			{
 				break;
@@ -96,7 +96,7 @@ internal sealed class DataImporter
 					AddRow();
 				}
 				// Cancellation is checked after every row. Returning false leaves a partial table.
-				if (Session().anz())
+				if (Session().IsCancelled())
 				{
 					return false;
 				}
@@ -118,13 +118,13 @@ internal sealed class DataImporter
 		dataRow[StringTable.gn(-1172030075)] = false;
 		dataRow[StringTable.gn(-1172030059)] = false;
 		dataRow[StringTable.gn(-1172030104)] = false;
-		dataRow[StringTable.gn(-1172030138)] = reader.GetField(StringTable.gn(-1172030707)).amh();
-		dataRow[StringTable.gn(-1172030121)] = reader.GetField(StringTable.gn(-1172030170)).amk();
-		dataRow[StringTable.gn(-1172030164)] = reader.GetField(StringTable.gn(-1172030152)).amk();
-		dataRow[StringTable.gn(-1172030199)] = reader.GetField(StringTable.gn(-1172030234)).amk();
-		dataRow[StringTable.gn(-1172030218)] = reader.GetField(StringTable.gn(-1172030265)).amk();
-		dataRow[StringTable.gn(-1172030249)] = reader.GetField(StringTable.gn(-1172030298)).amk();
-		dataRow[StringTable.gn(-1172030296)] = reader.GetField(StringTable.gn(-1172030279)).amk();
+		dataRow[StringTable.gn(-1172030138)] = reader.GetField(StringTable.gn(-1172030707)).AsInt32();
+		dataRow[StringTable.gn(-1172030121)] = reader.GetField(StringTable.gn(-1172030170)).AsString();
+		dataRow[StringTable.gn(-1172030164)] = reader.GetField(StringTable.gn(-1172030152)).AsString();
+		dataRow[StringTable.gn(-1172030199)] = reader.GetField(StringTable.gn(-1172030234)).AsString();
+		dataRow[StringTable.gn(-1172030218)] = reader.GetField(StringTable.gn(-1172030265)).AsString();
+		dataRow[StringTable.gn(-1172030249)] = reader.GetField(StringTable.gn(-1172030298)).AsString();
+		dataRow[StringTable.gn(-1172030296)] = reader.GetField(StringTable.gn(-1172030279)).AsString();
 		dataRow[StringTable.gn(-1172030327)] = string.Empty;
 		dataRow[StringTable.gn(-1172030311)] = string.Empty;
 		dataRow[StringTable.gn(-1172030359)] = string.Empty;
@@ -138,7 +138,7 @@ internal sealed class DataImporter
 		// When the licence is not enabled, every row is kept.
 		if (Sink().GetIsEnabled())
 		{
-			int id = reader.GetField(StringTable.gn(-1172030703)).amh();
+			int id = reader.GetField(StringTable.gn(-1172030703)).AsInt32();
 			bool listed = licenseFilter.Contains(string.Format(StringTable.gn(-1172030006), id.ToString()));
 			bool synced = Sink().GetIsSynced();
 			// When enabled, a row is kept only when listed and synced differ.

@@ -110,7 +110,7 @@ internal sealed class DataStore
         }
         catch (Exception ex)
         {
-            this.GetContext().oe(string.Format(StringTable.gn(-1172023564), this.m_path, ex.Message));
+            this.GetContext().LogError(string.Format(StringTable.gn(-1172023564), this.m_path, ex.Message));
         }
         return result;
     }
@@ -131,7 +131,7 @@ internal sealed class DataStore
         }
         catch (Exception ex)
         {
-            this.GetContext().oe(string.Format(StringTable.gn(-1172023689), this.m_path, ex.Message));
+            this.GetContext().LogError(string.Format(StringTable.gn(-1172023689), this.m_path, ex.Message));
         }
 
         return result;
@@ -167,7 +167,7 @@ internal sealed class DataStore
         }
         catch (Exception ex)
         {
-            this.GetContext().oe(string.Format(StringTable.gn(-1172022797), this.m_path, ex.Message));
+            this.GetContext().LogError(string.Format(StringTable.gn(-1172022797), this.m_path, ex.Message));
         }
 
         return result;
@@ -252,9 +252,9 @@ internal sealed class DataStore
         DataRow dataRow = dataTable.NewRow();
         dataRow[StringTable.gn(-1172013258)] = System.DateTime.Now;
         dataRow[StringTable.gn(-1172023344)] = dataRow[StringTable.gn(-1172013258)];
-        dataRow[StringTable.gn(-1172023346)] = this.GetContext().aod().jt();
-        dataRow[StringTable.gn(-1172014077)] = this.GetContext().aoc().pr();
-        dataRow[StringTable.gn(-1172022933)] = this.GetContext().aoc().ps();
+        dataRow[StringTable.gn(-1172023346)] = this.GetContext().GetSettings().jt();
+        dataRow[StringTable.gn(-1172014077)] = this.GetContext().GetDatabase().pr();
+        dataRow[StringTable.gn(-1172022933)] = this.GetContext().GetDatabase().ps();
 
         dataTable.Rows.Add(dataRow);
 

@@ -62,16 +62,16 @@ internal sealed class RecordSyncer
 			text2 = StringTable.gn(-1172022986);
 		}
 		int num = 0;
-		ServiceCall call = Session().aoc().aos();
+		ServiceCall call = Session().GetDatabase().GetClient();
 		string tableName = StringTable.gn(-1172022978);
 		string[] array = new string[2];
 		array[0] = string.Format(StringTable.gn(-1172023039), text2);
 		array[1] = string.Format(StringTable.gn(-1172023009), text);
-		RecordReader reader = QueryRunner.qb(call, tableName, QueryRunner.SelectBuilder.qc(array), null, null, 0, -1);
+		RecordReader reader = QueryRunner.Select(call, tableName, QueryRunner.SelectBuilder.Build(array), null, null, 0, -1);
 		// When a record already exists, its id is reused and nothing is inserted.
 		if (reader != null)
 		{
-			num = reader.GetField(StringTable.gn(-1172030707)).amh();
+			num = reader.GetField(StringTable.gn(-1172030707)).AsInt32();
 		}
 		else
 		{
@@ -85,13 +85,13 @@ internal sealed class RecordSyncer
 			record.abd(StringTable.gn(-1172023041), FieldValue2.amt(text));
 			try
 			{
-				Session().aoc().aos().gu(StringTable.gn(-1172022978), record);
+				Session().GetDatabase().GetClient().gu(StringTable.gn(-1172022978), record);
 			}
 			catch
 			{
 				// If the insert fails, the error is reported and false is returned, so defaults
 				// are never applied.
-				Session().oe(StringTable.gn(-1172023103));
+				Session().LogError(StringTable.gn(-1172023103));
 				return flag;
 			}
 		}
@@ -114,10 +114,10 @@ internal sealed class RecordSyncer
 		int result = 0;
 		QueryParams queryParams = new QueryParams();
 		queryParams.gz(StringTable.gn(-1172030707), FieldValue.Descending);
-		RecordReader reader = QueryRunner.qb(Session().aoc().aos(), StringTable.gn(-1172022978), null, null, queryParams, 0, 1);
+		RecordReader reader = QueryRunner.Select(Session().GetDatabase().GetClient(), StringTable.gn(-1172022978), null, null, queryParams, 0, 1);
 		if (reader != null)
 		{
-			result = reader.GetField(StringTable.gn(-1172030707)).amh();
+			result = reader.GetField(StringTable.gn(-1172030707)).AsInt32();
 		}
 		return result;
 	}
@@ -129,14 +129,14 @@ internal sealed class RecordSyncer
 	private bool ApplyDefaults(int id)
 	{
 		string text = Session().od() + StringTable.gn(-1172023212);
-		string text2 = Session().aoc().pn() + StringTable.gn(-1172023263);
+		string text2 = Session().GetDatabase().pn() + StringTable.gn(-1172023263);
 		try
 		{
 			File.Copy(text, text2, true);
 		}
 		catch (Exception ex)
 		{
-			Session().oe(string.Format(StringTable.gn(-1172023266), text, text2, ex.Message));
+			Session().LogError(string.Format(StringTable.gn(-1172023266), text, text2, ex.Message));
 			return false;
 		}
 		DataObject record = new DataObject();
@@ -160,14 +160,14 @@ internal sealed class RecordSyncer
 		try
 		{
 			// The update is limited to the record with the given id.
-			Session().aoc().aos().gu(StringTable.gn(-1172022978), record, QueryRunner.SelectBuilder.qc(new string[1]
+			Session().GetDatabase().GetClient().gu(StringTable.gn(-1172022978), record, QueryRunner.SelectBuilder.Build(new string[1]
 			{
 				string.Format(StringTable.gn(-1172017692), id)
 			}));
 		}
 		catch
 		{
-			Session().oe(StringTable.gn(-1172022627));
+			Session().LogError(StringTable.gn(-1172022627));
 			return false;
 		}
 		return true;

@@ -174,7 +174,7 @@ this.toolStripButtonOk, this.toolStripButtonCancel });
         // hintBox5
         // 
         this.hintBox5.BackColor = Color.Transparent;
-        this.hintBox5.pv(Color.SteelBlue);
+        this.hintBox5.SetLineColor(Color.SteelBlue);
         this.hintBox5.ForeColor = Color.SteelBlue;
         this.hintBox5.Location = new Point(14, 14);
         this.hintBox5.Margin = new Padding(3, 0, 3, 0);
@@ -183,7 +183,7 @@ this.toolStripButtonOk, this.toolStripButtonCancel });
         this.hintBox5.TabIndex = 0;
         this.hintBox5.TabStop = false;
         this.hintBox5.Text = "hintBox5";
-        this.hintBox5.pv(false);
+        this.hintBox5.SetShowText(false);
         // 
         // label1
         // 
@@ -213,7 +213,7 @@ this.toolStripButtonOk, this.toolStripButtonCancel });
         // hintBox1
         // 
         this.hintBox1.BackColor = Color.Transparent;
-        this.hintBox1.pv(Color.SteelBlue);
+        this.hintBox1.SetLineColor(Color.SteelBlue);
         this.hintBox1.ForeColor = Color.SteelBlue;
         this.hintBox1.Location = new Point(14, 175);
         this.hintBox1.Margin = new Padding(3, 0, 3, 0);
@@ -222,7 +222,7 @@ this.toolStripButtonOk, this.toolStripButtonCancel });
         this.hintBox1.TabIndex = 4;
         this.hintBox1.TabStop = false;
         this.hintBox1.Text = "Display Option:";
-        this.hintBox1.pv(false);
+        this.hintBox1.SetShowText(false);
         // 
         // label2
         // 

@@ -353,7 +353,7 @@ internal sealed class VerificationForm : Form
 				}
 				if (TryConsumeQuota())
 				{
-					webClient.DownloadDataAsync(new Uri($"https://api.address-lookup.example/address?sha1={state.GetHash()}&type=json"));
+					webClient.DownloadDataAsync(new Uri($"{GetSession().GetContext().GetSettings().GetLookupAddress()}/address?sha1={state.GetHash()}&type=json"));
 					GetSession().SetRequestCount(GetSession().GetRequestCount() + 1);
 					result = false;
 				}

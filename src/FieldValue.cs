@@ -1,0 +1,7 @@
+/// <summary>
+/// The order QueryParams sorts a field by.
+/// </summary>
+public enum FieldValue
+{
+	Descending
+}

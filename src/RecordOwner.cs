@@ -1,0 +1,6 @@
+/// <summary>
+/// The source a ReportRequest names; it carries no data of its own.
+/// </summary>
+public sealed class RecordOwner
+{
+}

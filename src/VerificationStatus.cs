@@ -1,0 +1,6 @@
+internal enum VerificationStatus
+{
+	VerifyFailed,
+	NotExistsInAres,
+	ExistsInAres
+}
