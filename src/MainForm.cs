@@ -19,7 +19,7 @@ internal sealed class MainForm : Form
         this.ClientSize = new System.Drawing.Size(360, 370);
         this.StartPosition = FormStartPosition.CenterScreen;
         this.Text = "Client";
-        AddLink("Sync", "Create the configuration record from the template", Sync);
+        AddLink("Sync", "Create the configuration record", Sync);
         AddLink("Import", "Rebuild the collected data from the database", Import);
         AddLink("Verify", "Look up each address of the address file", Verify);
         AddLink("Data sets", "Choose a data set", () => new QueryResultTable(this.context).ShowEditDialog());
@@ -74,14 +74,20 @@ internal sealed class MainForm : Form
         Tell(store.TouchAndSave(true) && imported);
     }
 
-    private void Verify()
+    /// <summary>
+    /// The form saves after each lookup; the session is saved once more at the end, since results
+    /// answered from the session's own cache are not saved by the form.
+    /// </summary>
+    internal void Verify()
     {
         VerificationState state = new VerificationState();
+        DownloadSession session = new DownloadSession(this.context, state, this.context.GetSettings().GetPath("AddressFile"));
         using (VerificationForm form = new VerificationForm(state))
         {
-            form.SetSession(new DownloadSession(this.context, state, this.context.GetSettings().GetPath("AddressFile")));
+            form.SetSession(session);
             form.ShowDialog(this);
         }
+        session.Commit();
     }
 
     private void EditSettings()
