@@ -47,7 +47,7 @@ public class LicenceTests
     public void DateFileRefusesAnUpdateDateStillToCome()
     {
         string served = "20991231";
-        using (TestSupport.HttpStub proxy = new TestSupport.HttpStub(target => "<aressh><bgue bbd=\"" + served + "\" /></aressh>"))
+        using (TestSupport.HttpStub proxy = new TestSupport.HttpStub(target => served == null ? null : "<aressh><bgue bbd=\"" + served + "\" /></aressh>"))
         {
             IWebProxy previous = WebRequest.DefaultWebProxy;
             WebRequest.DefaultWebProxy = new WebProxy(proxy.Address);
@@ -58,13 +58,15 @@ public class LicenceTests
                 Assert.EndsWith("/download/tool/doc/address/admintxt.xml", proxy.Requests[0]);
                 served = "20000101";
                 Assert.True(ValidationHelpers.CheckDateFile(DateTime.Now, "tool", out message));
+                served = null;
+                Assert.True(ValidationHelpers.CheckDateFile(DateTime.Now, "tool", out message));
+                Assert.Equal(3, proxy.Requests.Count);
             }
             finally
             {
                 WebRequest.DefaultWebProxy = previous;
             }
         }
-        Assert.True(ValidationHelpers.CheckDateFile(DateTime.Now, "tool", out string unreachable));
     }
 
     [Fact]
