@@ -17,6 +17,7 @@ public sealed class MemoryHost
     private readonly List<string[]> profiles = new List<string[]>();
     private string[] summary = new string[0];
     private ServerReply lastReply = ServerReply.Ok;
+    private string errorMessage;
 
     public MemoryHost()
     {
@@ -55,7 +56,7 @@ public sealed class MemoryHost
         {
             reply.SetLength(8);
             reply.Position = 8;
-            PutRawString(reply, (string)arguments[arguments.Count - 1]);
+            PutRawString(reply, errorMessage);
         }
         byte[] bytes = reply.ToArray();
         Array.Copy(BitConverter.GetBytes(bytes.Length), 0, bytes, 0, 4);
@@ -71,7 +72,7 @@ public sealed class MemoryHost
     }
 
     /// <summary>
-    /// Writes the answer to one command; a non-zero result leaves its message as the last argument.
+    /// Writes the answer to one command; a non-zero result leaves its message in errorMessage.
     /// </summary>
     private uint Answer(string command, List<object> arguments, MemoryStream reply)
     {
@@ -140,14 +141,14 @@ public sealed class MemoryHost
             string[] profile = FindProfile((string)arguments[0]);
             if (profile == null)
             {
-                arguments.Add("No profile titled " + arguments[0]);
+                errorMessage = "No profile titled " + arguments[0];
                 return (uint)ErrorCode.NotFound;
             }
             PutProfile(reply, profile);
         }
         else
         {
-            arguments.Add("Unknown command " + command);
+            errorMessage = "Unknown command " + command;
             return (uint)ErrorCode.UnknownCommand;
         }
         return 0;
