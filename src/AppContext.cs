@@ -16,6 +16,7 @@ internal sealed class AppContext
     {
         this.m_settings = settings;
         Directory.CreateDirectory(this.of());
+        Directory.CreateDirectory(this.oe());
         this.m_database = new ClientDatabase(settings);
     }
 

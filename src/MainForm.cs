@@ -51,14 +51,16 @@ internal sealed class MainForm : Form
     }
 
     /// <summary>
-    /// The import runs beside the dialog, so that its link can cancel it.
+    /// The import runs beside the dialog, so that its link can cancel it; only a completed import
+    /// replaces the collected-data file.
     /// </summary>
-    private void Import()
+    internal void Import()
     {
         DataStore store = new DataStore(this.context);
-        if (store.FileExists())
+        if (store.FileExists() && !store.LoadFromFile())
         {
-            store.LoadFromFile();
+            Tell(false);
+            return;
         }
         DataImporter importer = new DataImporter(this.context, new LicenseRecord(this.context.GetSettings()), store);
         bool imported = false;
@@ -66,17 +68,29 @@ internal sealed class MainForm : Form
         {
             dialog.Shown += async (sender, e) =>
             {
-                imported = await Task.Run(() => importer.Import());
-                dialog.Close();
+                try
+                {
+                    imported = await Task.Run(() => importer.Import());
+                }
+                catch (Exception ex)
+                {
+                    this.context.LogError(ex.ToString());
+                }
+                finally
+                {
+                    dialog.Close();
+                }
             };
+            dialog.SetMessage("Importing the collected data from the database...");
             dialog.ShowDialog(this);
         }
-        Tell(store.TouchAndSave(true) && imported);
+        Tell(imported && store.TouchAndSave(true));
     }
 
     /// <summary>
     /// The form saves after each lookup; the session is saved once more at the end, since results
-    /// answered from the session's own cache are not saved by the form.
+    /// answered from the session's own cache are not saved by the form. Rows the form deleted once
+    /// the query quota was exhausted are thereby removed from the address file too.
     /// </summary>
     internal void Verify()
     {

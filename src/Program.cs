@@ -27,12 +27,17 @@ internal static class Program
         {
             return;
         }
+        Application.ThreadException += (sender, e) =>
+        {
+            context.LogError(e.Exception.ToString());
+            context.ShowMessage(e.Exception.Message);
+        };
         Application.Run(new MainForm(context));
     }
 
     /// <summary>
     /// Counts the start against the usage limit, then checks the key file's version and expiry
-    /// (yyyyMMdd; an unreadable date counts as passed) and the update date. A refusal is shown and
+    /// (yyyyMMdd; an unreadable date counts as expired) and the update date. A refusal is shown and
     /// gives false.
     /// </summary>
     internal static bool PassesLicenceGate(AppContext context)

@@ -13,7 +13,7 @@ import sys
 from http.server import BaseHTTPRequestHandler, HTTPServer
 from urllib.parse import parse_qs, urlparse
 
-FIELDS = ("name", "stundex", "gname", "slname", "sname", "chname")
+FIELDS = ("name", "stundex", "stunum", "gname", "slname", "sname", "chname")
 
 
 def answer(entries, sha1):

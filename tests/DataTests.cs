@@ -25,6 +25,7 @@ public class DataTests
         Assert.True(store.IsUnique());
         Assert.False(store.HasActiveRecord());
         Assert.False(store.FileExists());
+        Assert.True(Directory.Exists(context.oe()));
 
         DataRow record = store.GetDataSet().Tables[Records].NewRow();
         record[N(-1172030121)] = "record one";
@@ -99,6 +100,46 @@ public class DataTests
         AppContext context = WithSourceTable();
         context.SetCancelled(true);
         Assert.Single(Import(context, false));
+    }
+
+    [Fact]
+    public void ImportFromTheMainWindowReplacesTheFileOnlyWhenItCompletes()
+    {
+        AppContext context = WithSourceTable();
+        DataStore store = new DataStore(context);
+        store.SaveToFile();
+        string path = (string)TestSupport.Field(store, "m_path");
+        using (TestSupport.CloseMessageBoxes())
+        using (MainForm main = new MainForm(context))
+        {
+            Func<string> importAndTell = () =>
+            {
+                TestSupport.Messages.Clear();
+                main.Import();
+                return TestSupport.Messages.Single();
+            };
+            byte[] saved = File.ReadAllBytes(path);
+            context.SetCancelled(true);
+            Assert.StartsWith("Not done", importAndTell());
+            Assert.Equal(saved, File.ReadAllBytes(path));
+
+            context.SetCancelled(false);
+            Assert.Equal("Done.", importAndTell());
+            DataStore imported = new DataStore(context);
+            imported.LoadFromFile();
+            Assert.Equal(2, imported.GetDataSet().Tables[Records].Rows.Count);
+            saved = File.ReadAllBytes(path);
+
+            // A failing import closes its dialog and is logged.
+            TestSupport.Sql(context, "DROP TABLE " + N(-1172029986));
+            Assert.StartsWith("Not done", importAndTell());
+            Assert.Equal(saved, File.ReadAllBytes(path));
+            Assert.Contains("no such table", File.ReadAllText(context.of() + "error.log"));
+
+            File.WriteAllText(path, "not xml");
+            Assert.StartsWith("Not done", importAndTell());
+            Assert.Equal("not xml", File.ReadAllText(path));
+        }
     }
 
     private static AppContext WithConfigurationTable(bool template)

@@ -13,6 +13,7 @@ public class VerificationTests
     private static readonly Dictionary<string, string> Answers = new Dictionary<string, string>
     {
         { "found", "{\"status\": {\"name\": \"Office\", \"stundex\": \"100-0001\", \"gname\": \"Chiyoda\", \"slname\": \"1-1\", \"sname\": \"Tower\", \"chname\": \"Marunouchi\"}}" },
+        { "numbered", "{\"status\": {\"stunum\": \"060-0001\"}}" },
         { "gone", "{\"status\": {\"num\": \"0\"}}" },
         { "unknown", "{\"errorMessage\": \"NO_DATA\"}" },
         { "long", "{\"status\": {\"gname\": \"" + new string('a', 51) + "\"}}" },
@@ -76,13 +77,15 @@ public class VerificationTests
         using (TestSupport.HttpStub server = new TestSupport.HttpStub(Answer))
         {
             AppContext context = TestSupport.NewContext("LookupAddress", server.Address);
-            Run(context, form => { }, "found", "gone", "unknown", "long", "found");
+            Run(context, form => { }, "found", "gone", "unknown", "long", "found", "numbered");
             Assert.False(context.IsCancelled());
-            Assert.Equal(4, server.Requests.Count);
-            Assert.Equal(4, new DatabaseSetup(context).GetQueryCount());
+            Assert.Equal(5, server.Requests.Count);
+            Assert.Equal(5, new DatabaseSetup(context).GetQueryCount());
 
             DataRow[] rows = Results(context);
-            Assert.Equal(new[] { "ExistsInAres", "NotExistsInAres", "NotExistsInAres", "NotExistsInAres", "ExistsInAres" }, rows.Select(r => (string)r["status"]));
+            Assert.Equal(new[] { "ExistsInAres", "NotExistsInAres", "NotExistsInAres", "NotExistsInAres", "ExistsInAres", "ExistsInAres" }, rows.Select(r => (string)r["status"]));
+            // Without stundex the postal code comes from stunum.
+            Assert.Equal("0600001", rows[5]["postalcode"]);
             Assert.Equal("Office", rows[4]["name"]);
             Assert.Equal("1000001", rows[4]["postalcode"]);
             Assert.Equal("Chiyoda.1-1/Tower", rows[4]["address"]);
