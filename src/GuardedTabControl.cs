@@ -73,8 +73,9 @@ public sealed class GuardedTabControl : TabControl
 					base.WndProc(ref m);
 				}
 			}
-			catch
+			catch (Exception ex)
 			{
+				Application.OnThreadException(ex);
 			}
 		}
 

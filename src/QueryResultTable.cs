@@ -48,6 +48,7 @@ sealed class QueryResultTable {
     RecordReader reader;
     string[] columnNames = new string[1];
     columnNames[0] = "'id'";
+    GetTable().Rows.Clear();
     columnList = QueryRunner.SelectBuilder.Build(columnNames);
     reader = QueryRunner.Select(GetSession().GetDatabase().GetClient(), "uap_DataSetJson", columnList, null, null, 0, -1);
     if(reader != null) {

@@ -115,6 +115,7 @@ internal sealed class VerificationForm : Form
 			if (e.Cancelled)
 			{
 				timer.Enabled = true;
+				return;
 			}
 			else
 			{

@@ -228,10 +228,13 @@ public class DataTests
         // The condition 'id' is a text literal, which SQLite takes as false: no row comes back.
         Assert.Equal(0, table.GetTable().Rows.Count);
         Assert.Null(table.GetRow());
+        // A second call lists the data sets anew: a row an earlier call listed is not kept.
+        table.GetTable().Rows.Add(Guid.NewGuid(), "listed before", 2);
         using (TestSupport.OnShown<EntryDialog>(dialog => ((Button)dialog.CancelButton).PerformClick()))
         {
             Assert.False(table.ShowEditDialog());
         }
+        Assert.Equal(0, table.GetTable().Rows.Count);
     }
 
     [Fact]
